@@ -1,7 +1,6 @@
 // Stand-in for the Welririx framework (Welririx.UI.Web.Controls): the tree, its nodes and menus,
 // and the page commands. The tree's nodes live in its applet's control state, so they outlive
 // the request. Not the maker's code.
-using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Web;
@@ -116,15 +115,16 @@ namespace Welririx.UI.Web.Controls
 
 		protected override void Render(HtmlTextWriter writer)
 		{
+			TreeSelectionState state = State;
 			writer.Write("<ul class=\"tree\" id=\"" + ClientID + "\">");
-			foreach (TreeNodeWeb node in State.Roots)
+			foreach (TreeNodeWeb node in state.Roots)
 			{
-				Render(writer, node);
+				Render(writer, node, state.SelectedNodeId);
 			}
 			writer.Write("</ul>");
 		}
 
-		private void Render(HtmlTextWriter writer, TreeNodeWeb node)
+		private void Render(HtmlTextWriter writer, TreeNodeWeb node, string selectedNodeId)
 		{
 			writer.Write("<li class=\"" + HttpUtility.HtmlAttributeEncode(node.IconUrl) + "\">");
 			if (node.MightHaveChildren && !node.NoMoreChildren)
@@ -132,7 +132,7 @@ namespace Welririx.UI.Web.Controls
 				writer.Write(Button("expand:" + node.Id, "+") + " ");
 			}
 			string text = Button("select:" + node.Id, node.Text);
-			writer.Write(node.Id == State.SelectedNodeId ? "<b>" + text + "</b>" : text);
+			writer.Write(node.Id == selectedNodeId ? "<b>" + text + "</b>" : text);
 			for (int i = 0; i < node.ContextMenu.Count; i++)
 			{
 				writer.Write(" " + Button(i + ":" + node.Id, node.ContextMenu[i].Text));
@@ -140,7 +140,7 @@ namespace Welririx.UI.Web.Controls
 			if (node.Children.Count > 0)
 			{
 				writer.Write("<ul>");
-				node.Children.ForEach(child => Render(writer, child));
+				node.Children.ForEach(child => Render(writer, child, selectedNodeId));
 				writer.Write("</ul>");
 			}
 			writer.Write("</li>");
