@@ -43,6 +43,11 @@ namespace Welririx.CDR.Tests
 					catch (Exception) when (DateTime.Now < end && !process.HasExited)
 					{
 					}
+					catch (Exception)
+					{
+						Dispose();
+						throw;
+					}
 				}
 			}
 		}
