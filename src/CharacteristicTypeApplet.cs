@@ -327,6 +327,7 @@ namespace Welririx.CDR.Project
 				{
 					result += characteristic.RollBackTransaction();
 					OpenErrorBox(exception);
+					result += new Result(this, 0, ResultSeverity.Error, exception.Message);
 				}
 			
 

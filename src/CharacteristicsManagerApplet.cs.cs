@@ -388,7 +388,10 @@ namespace Welririx.CDR.Project
 			
 			result = DeleteCharacteristicGroup(primaryKey);
 
-			result += Page.AddCommand( new CmdTreeDeleteNode( CharacteristicsTreeID, actionNodeId ) );
+			if (result.IsSuccess)
+			{
+				result += Page.AddCommand( new CmdTreeDeleteNode( CharacteristicsTreeID, actionNodeId ) );
+			}
 
 			ShowEmptyView();
 
@@ -498,7 +501,7 @@ namespace Welririx.CDR.Project
 			result += compCharacteristicGroupCollection.SetOrderBy("Code", OrderByDirection.Ascending);
 			result += compCharacteristicGroupCollection.Load();
 
-			result = Page.AddCommand( new CmdResetNode( CharacteristicsTreeID, RootNodeID ) );
+			result += Page.AddCommand( new CmdResetNode( CharacteristicsTreeID, RootNodeID ) );
 		
 
 			if (result.IsSuccess)
@@ -532,7 +535,7 @@ namespace Welririx.CDR.Project
 				result += Page.AddCommand( new CmdTreeReplaceNode( CharacteristicsTreeID, RootNodeID, characteristicsNode ) );
 			}
 			
-			result += Page.AddCommand(new CmdTreeSelectNode(CharacteristicsTreeID, "Root"));
+			result += Page.AddCommand(new CmdTreeSelectNode(CharacteristicsTreeID, RootNodeID));
 
 			return result;
 		}
@@ -709,7 +712,7 @@ namespace Welririx.CDR.Project
 			{
 				foreach(IModelCharacteristicType characteristicType in compCharacteristicTypeCollection)
 				{
-					characteristicType.Delete();
+					result += characteristicType.Delete();
 				}
 
 				result += compCharacteristicGroupComp.Delete();
@@ -727,6 +730,7 @@ namespace Welririx.CDR.Project
 			{
 				compCharacteristicGroupComp.RollBackTransaction();
 				OpenErrorBox(ex);
+				result += new Result(this, 0, ResultSeverity.Error, ex.Message);
 			}
 
 			return result;

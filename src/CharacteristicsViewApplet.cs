@@ -214,9 +214,7 @@ namespace Welririx.CDR.Project
 			CompList.Clear();
 			result += SetDefaultValues();
 			this.modelCharacteristicGroupKey = modelCharacteristicGroupKey;
-			// Plain assignment, so only the SwapView result is returned and any earlier failure is
-			// dropped.
-			result = SwapView(CharacteristicViewContainerID, this.PageUrl);
+			result += SwapView(CharacteristicViewContainerID, this.PageUrl);
 			return result;
 		}
 
@@ -259,10 +257,12 @@ namespace Welririx.CDR.Project
 			//Process the items
 			foreach (int key in keys)
 			{
-				// Each key is deleted in its own transaction and then dropped from the loaded
-				// list, so one failure does not undo earlier deletions.
-				result += this.DeleteCharacteristic(key);
-				result += characteristic.RemoveByKey(key);
+				// Each key is deleted in its own transaction and, once deleted, dropped from the
+				// loaded list, so one failure does not undo earlier deletions.
+				Result deleteResult = this.DeleteCharacteristic(key);
+				result += deleteResult;
+				if (deleteResult.IsSuccess)
+					result += characteristic.RemoveByKey(key);
 			}		
 
 
@@ -354,9 +354,10 @@ namespace Welririx.CDR.Project
 			catch (Exception exception) 
 			{
 				result += characteristic.RollBackTransaction();				
-				// Any exception is shown to the user and not rethrown, so the loop in
-				// OnDeleteCharacteristic goes on with the next key.
+				// Any exception is shown to the user and fails this key, but is not rethrown, so
+				// the loop in OnDeleteCharacteristic goes on with the next key.
 				OpenErrorBox(exception);
+				result += new Result(this, 0, ResultSeverity.Error, exception.Message);
 			}
 
 			return result;
