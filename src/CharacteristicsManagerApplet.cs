@@ -493,7 +493,7 @@ namespace Welririx.CDR.Project
 		{
 			Result result = Result.Success;
 			TreeNodeWeb characteristicsNode = null;
-			string name, characteristicGroupNodeName;
+			string name, characteristicGroupNodeID;
 			TreeNodeWeb characteristicGroupNode;
 			IModelCharacteristicGroupCollection compCharacteristicGroupCollection = (IModelCharacteristicGroupCollection) ServerApplication.
 				NewComponent( ModelCharacteristicGroupCollectionClass, null, CurrentUser );
@@ -520,12 +520,12 @@ namespace Welririx.CDR.Project
 				{
 					// Group nodes are created without children. Their single Characteristics child
 					// is added only when PopulateCharacteristicGroupNode expands them.
-					characteristicGroupNodeName = CharacteristicGroupNodePrefix  + compCharacteristicGroup.PrimaryKey;
+					characteristicGroupNodeID = CharacteristicGroupNodePrefix  + compCharacteristicGroup.PrimaryKey;
 					name = CharacteristicGroupNodeTextID;
 					result += LoadLocalString( ref name, CharacteristicGroupNodeTextID);
 					name = String.Format(name, compCharacteristicGroup.Code, compCharacteristicGroup.Description);
 
-					characteristicGroupNode = ConstructCharacteristicGroupNode(characteristicGroupNodeName, name, compCharacteristicGroup.Code );
+					characteristicGroupNode = ConstructCharacteristicGroupNode(characteristicGroupNodeID, name, compCharacteristicGroup.Code );
 					characteristicsNode.Children.Add(characteristicGroupNode);
 				}
 			}
@@ -554,19 +554,19 @@ namespace Welririx.CDR.Project
 		/// <summary>
 		/// Populates the specified tree node with SetItemGroupItems.
 		/// </summary>
-		protected Result PopulateCharacteristicGroupNode(string characteristicGroupNode)
+		protected Result PopulateCharacteristicGroupNode(string characteristicGroupNodeID)
 		{
 
 			Result result = Result.Success;
 
 			// The node is reset before its child is added, so expanding it again does not
 			// duplicate the Characteristics child.
-			result += Page.AddCommand( new CmdResetNode( CharacteristicsTreeID, characteristicGroupNode ) );
-			result += Page.AddCommand( new CmdNoMoreTreeNodes( CharacteristicsTreeID, characteristicGroupNode ) );
+			result += Page.AddCommand( new CmdResetNode( CharacteristicsTreeID, characteristicGroupNodeID ) );
+			result += Page.AddCommand( new CmdNoMoreTreeNodes( CharacteristicsTreeID, characteristicGroupNodeID ) );
 
-			string groupID = ExtractStringPrimaryKey(characteristicGroupNode);
+			string groupID = ExtractStringPrimaryKey(characteristicGroupNodeID);
 			
-			result += Page.AddCommand(new CmdAddTreeNode( CharacteristicsTreeID, characteristicGroupNode,
+			result += Page.AddCommand(new CmdAddTreeNode( CharacteristicsTreeID, characteristicGroupNodeID,
 				ConstructCharacteristicsNode(CharacteristicsNodePrefix + groupID) ));
 		
 			return result;
@@ -586,13 +586,13 @@ namespace Welririx.CDR.Project
 		/// Displays Characteristics View. (Right Side)
 		/// </summary>
 		/// <returns></returns>
-		protected Result ShowCharacteristicsView(string characteristicGroupNodeID)
+		protected Result ShowCharacteristicsView(string characteristicsNodeID)
 		{
 			Result result = Result.Success;
 
 			VisualDelegate characteristicsView = FindChild( CharacteristicsViewAppletMoniker );
 			
-			result = CallChildApplet( characteristicsView, "ShowAppletView", ExtractStringPrimaryKey(characteristicGroupNodeID));
+			result = CallChildApplet( characteristicsView, "ShowAppletView", ExtractStringPrimaryKey(characteristicsNodeID));
 			if (result.IsSuccess)
 			{
 				m_CurrentViewApplet = FindChild( CharacteristicsViewAppletMoniker );
@@ -640,28 +640,28 @@ namespace Welririx.CDR.Project
 		/// <summary>
 		/// Constructs the Characteristic Group Node.
 		/// </summary>
-		/// <param name="characteristicGroupID">Characteristic Group ID</param>
+		/// <param name="characteristicGroupNodeID">Characteristic Group Node ID</param>
 		/// <param name="characteristicGroupNodeName">Characteristic Group Node Name</param>
 		/// <param name="characteristicGroupCode">Characteristic Group Code</param>
 		/// <returns></returns>
-		protected TreeNodeWeb ConstructCharacteristicGroupNode( string characteristicGroupID, string characteristicGroupNodeName, string characteristicGroupCode)
+		protected TreeNodeWeb ConstructCharacteristicGroupNode( string characteristicGroupNodeID, string characteristicGroupNodeName, string characteristicGroupCode)
 		{
-			TreeNodeWeb characteristicsNode = new TreeNodeWeb( characteristicGroupID, characteristicGroupNodeName);
-			characteristicsNode.IconUrl = "page";
+			TreeNodeWeb characteristicGroupNode = new TreeNodeWeb( characteristicGroupNodeID, characteristicGroupNodeName);
+			characteristicGroupNode.IconUrl = "page";
 			MenuCommand pmc = null;
 			string sCaption = UpdateCharacteristicGroupTextID;
 			LoadLocalString( ref sCaption, UpdateCharacteristicGroupTextID ); 
 			// The caption format takes the group code as {0}.
 			sCaption = string.Format( sCaption, characteristicGroupCode);
-			AddPopupMenuCommand( characteristicsNode.ContextMenu, sCaption, UpdateCharacteristicGroupRule, CharacteristicGroupUpdateAccessID);
+			AddPopupMenuCommand( characteristicGroupNode.ContextMenu, sCaption, UpdateCharacteristicGroupRule, CharacteristicGroupUpdateAccessID);
 			sCaption = DeleteCharacteristicGroupRule;
 			LoadLocalString( ref sCaption, DeleteCharacteristicGroupTextID );
 			sCaption = string.Format( sCaption, characteristicGroupCode);
 			pmc = new MenuCommand( sCaption, DeleteCharacteristicGroupRule);
 			pmc.ViewAccessId = CharacteristicGroupDeleteAccessID;	
-			characteristicsNode.ContextMenu.Add( pmc );
+			characteristicGroupNode.ContextMenu.Add( pmc );
 
-			return characteristicsNode;
+			return characteristicGroupNode;
 		}
 
 		/// <summary>
