@@ -205,12 +205,10 @@ namespace Welririx.CDR.Project
 		/// </summary>
 		protected override Result SetDefaultValues()
 		{
-			Result result = Result.Success;
-
 			// In order to avoid duplication of fields we will first remove CharacteristicGroup 
 			// created by parent applet and then we will set values on the new CharacteristicGroup Component
 
-			result = base.SetDefaultValues();
+			Result result = base.SetDefaultValues();
 
 			if (result.IsSuccess)
 			{

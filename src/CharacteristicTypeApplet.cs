@@ -199,8 +199,7 @@ namespace Welririx.CDR.Project
 		/// <returns>A result.</returns>
 		protected override Result SetDefaultValues()
 		{
-			Result result = Result.Success;
-			result = base.SetDefaultValues();
+			Result result = base.SetDefaultValues();
 			if (result.IsSuccess)
 			{
 				CompList.Clear();

@@ -178,12 +178,8 @@ namespace Welririx.CDR.Project
 		/// </summary>
 		public override Result InitView()
 		{
-			Result result = Result.Success;
-
 			// Set up the page
-			result = SetViewPage(PageUrl);
-			
-			return result;
+			return SetViewPage(PageUrl);
 		}
 		#endregion
 
@@ -234,11 +230,10 @@ namespace Welririx.CDR.Project
 		/// </summary>
 		protected override Result SetDefaultValues()
 		{
-			Result result = Result.Success;
 			// In order to avoid duplication of fields we will first remove Unit Asset created by parent applet and 
 			// then we will set values on the new Unit Asset Component
 
-			result = base.SetDefaultValues();
+			Result result = base.SetDefaultValues();
 			
 			if (result.IsSuccess)
 			{
@@ -577,9 +572,7 @@ namespace Welririx.CDR.Project
 		/// </summary>
 		protected Result ShowEmptyView()
 		{
-			Result result = Result.Success;
-			result = Page.AddCommand( new CmdSwapControlContent( CharacteristicViewID, "") );
-			return result;
+			return Page.AddCommand( new CmdSwapControlContent( CharacteristicViewID, "") );
 		}
 
 		/// <summary>
@@ -609,12 +602,8 @@ namespace Welririx.CDR.Project
 			// Everything up to and including the first underscore is removed. "Characteristics_42"
 			// gives "42", and "CharacteristicGroup_A_1" gives "A_1". With no underscore, IndexOf
 			// returns -1, so the whole ID comes back unchanged.
-			string primaryKey = null;
-			
 			// Remove the node type from the Node ID, leaving just the primary key
-			primaryKey = nodeID.Remove(0, nodeID.IndexOf('_') + 1);
-
-			return primaryKey;
+			return nodeID.Remove(0, nodeID.IndexOf('_') + 1);
 		}
 
 		/// <summary>

@@ -79,8 +79,7 @@ namespace Welririx.CDR.Project
 		/// </summary>
 		public override Result InitView()
 		{
-			Result result = Result.Success;
-			return result;
+			return Result.Success;
 		}
 
 		/// <summary>
@@ -134,10 +133,9 @@ namespace Welririx.CDR.Project
 		/// <returns>A result.</returns>
 		protected override Result SetDefaultValues()
 		{
-			Result result = Result.Success;
 			// The base defaults run twice, before and after clearing CompList, so the defaults are
 			// rebuilt on an empty list; a failure in the first call skips both later steps.
-			result = base.SetDefaultValues();
+			Result result = base.SetDefaultValues();
 			if (result.IsSuccess)
 			{
 				CompList.Clear();
