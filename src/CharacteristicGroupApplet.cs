@@ -326,7 +326,7 @@ namespace Welririx.CDR.Project
 						}					
 						else
 						{
-							result += new Result(this, 0, ResultSeverity.Error, "Characteristic Group alreday exists.");
+							result += new Result(this, ResultCodesApplet.FOUNDRecord, ResultSeverity.Error, "Characteristic Group alreday exists.");
 						}
 					}
 					else
@@ -356,7 +356,7 @@ namespace Welririx.CDR.Project
 					}
 					else
 					{
-						if ( result.Code == DuplicateRecord || result.Code == 0)
+						if ( result.Code == DuplicateRecord || result.Code == ResultCodesApplet.FOUNDRecord)
 						{
 							result = SetValidationMessage( GetDecoratedName("GroupCodeEditBox"), "Characteristic Group " + compCharacteristicGroup.Code + " already exists.");
 							result += Page.AddCommand( new CmdSetFocus( GetDecoratedName("GroupCodeEditBox") ) );
