@@ -173,22 +173,22 @@ namespace Welririx.CDR.Project
 			CharacteristicTypePage page = 	Page as CharacteristicTypePage;
 
 		
-			string title = TitleLabelID;
-			result += this.LoadLocalString(ref title, TitleLabelID);
-			page.TitleEditBoxControl.LabelText = title;
+			string label = TitleLabelID;
+			result += this.LoadLocalString(ref label, TitleLabelID);
+			page.TitleEditBoxControl.LabelText = label;
 
-			title = ShowBaseLabelID;
-			result += this.LoadLocalString(ref title, ShowBaseLabelID);
-			page.ShowBaseCheckBoxControl.Text = title;
+			label = ShowBaseLabelID;
+			result += this.LoadLocalString(ref label, ShowBaseLabelID);
+			page.ShowBaseCheckBoxControl.Text = label;
 
-			title = ShowOptionLabelID;
-			result += this.LoadLocalString(ref title, ShowOptionLabelID);
-			page.ShowOptionCheckBoxControl.Text = title;
+			label = ShowOptionLabelID;
+			result += this.LoadLocalString(ref label, ShowOptionLabelID);
+			page.ShowOptionCheckBoxControl.Text = label;
 
 
-			title = CommentsLabelID;
-			result += this.LoadLocalString(ref title, CommentsLabelID);
-			page.CommentsLabelControl.Text = title;
+			label = CommentsLabelID;
+			result += this.LoadLocalString(ref label, CommentsLabelID);
+			page.CommentsLabelControl.Text = label;
 
 			return result;
 		}

@@ -244,7 +244,7 @@ namespace Welririx.CDR.Project
 			Result result = Result.Success;
 
 			// Get the ModelCharacteristic CompList item, and its associated grids state.
-			IModelCharacteristicTypeCollection characteristic = (IModelCharacteristicTypeCollection)CompList.GetByID(ModelCharacteristicsID);
+			IModelCharacteristicTypeCollection characteristicCollection = (IModelCharacteristicTypeCollection)CompList.GetByID(ModelCharacteristicsID);
 			// The grid state is read through the decorated control ID; a null GridState would fail
 			// at the first access below.
 			GridState gridState = GetControlValue(ControlDecorator + ModelCharacteristicsGridID) as GridState;
@@ -260,7 +260,7 @@ namespace Welririx.CDR.Project
 				Result deleteResult = this.DeleteCharacteristic(key);
 				result += deleteResult;
 				if (deleteResult.IsSuccess)
-					result += characteristic.RemoveByKey(key);
+					result += characteristicCollection.RemoveByKey(key);
 			}		
 
 
