@@ -47,7 +47,7 @@ namespace Welririx.CDR.Project
 		
 		#region Node Identifiers
 		/// <summary>
-		/// The ID of the tree node of the root SetItemNode.
+		/// The ID of the root tree node.
 		/// </summary>
 		private const string RootNodeID = "RootNode";
 		/// <summary>
@@ -93,19 +93,19 @@ namespace Welririx.CDR.Project
 		
 		#region Event Rules
 		/// <summary>
-		/// Name of He.OnCreateCharacteristic rule.
+		/// Name of the OnCreateCharacteristic rule.
 		/// </summary>
 		private const string CreateCharacteristicRule = "OnCreateCharacteristic";
 		/// <summary>
-		/// Name of He.OnCreateCharacteristicGroup rule.
+		/// Name of the OnCreateCharacteristicGroup rule.
 		/// </summary>
 		private const string CreateCharacteristicGroupRule = "OnCreateCharacteristicGroup";
 		/// <summary>
-		/// Name of He.OnDeleteCharacteristic rule.
+		/// Name of the OnDeleteCharacteristic rule.
 		/// </summary>
 		private const string DeleteCharacteristicRule = "OnDeleteCharacteristic";
 		/// <summary>
-		/// Name of He.OnDeleteCharacteristicGroup rule.
+		/// Name of the OnDeleteCharacteristicGroup rule.
 		/// </summary>
 		private const string DeleteCharacteristicGroupRule = "OnDeleteCharacteristicGroup";
 		/// <summary>
@@ -230,8 +230,8 @@ namespace Welririx.CDR.Project
 		/// </summary>
 		protected override Result SetDefaultValues()
 		{
-			// In order to avoid duplication of fields we will first remove Unit Asset created by parent applet and 
-			// then we will set values on the new Unit Asset Component
+			// In order to avoid duplication of fields we will first remove the components created by parent applet and 
+			// then we will set values on the new components
 
 			Result result = base.SetDefaultValues();
 			
@@ -289,7 +289,7 @@ namespace Welririx.CDR.Project
 
 		#region Management Rules
 		/// <summary>
-		/// Populates the specified tree node with SetItems.
+		/// Populates the expanded tree node with its children.
 		/// </summary>
 		public Result PopulateNodeChildren()
 		{
@@ -337,7 +337,7 @@ namespace Welririx.CDR.Project
 		}
 		#endregion //Management
 
-		#region He Rules
+		#region Event Rules
 		/// <summary>
 		/// This event rule (OnCreateCharacteristicGroup) fires when a user chooses to create a new CharacteristicGroup from the popup menu.
 		/// </summary>
@@ -547,7 +547,7 @@ namespace Welririx.CDR.Project
 
 
 		/// <summary>
-		/// Populates the specified tree node with SetItemGroupItems.
+		/// Populates the specified characteristic group node with its Characteristics node.
 		/// </summary>
 		protected Result PopulateCharacteristicGroupNode(string characteristicGroupNodeID)
 		{
@@ -643,7 +643,7 @@ namespace Welririx.CDR.Project
 			// The caption format takes the group code as {0}.
 			sCaption = string.Format( sCaption, characteristicGroupCode);
 			AddPopupMenuCommand( characteristicGroupNode.ContextMenu, sCaption, UpdateCharacteristicGroupRule, CharacteristicGroupUpdateAccessID);
-			sCaption = DeleteCharacteristicGroupRule;
+			sCaption = DeleteCharacteristicGroupTextID;
 			LoadLocalString( ref sCaption, DeleteCharacteristicGroupTextID );
 			sCaption = string.Format( sCaption, characteristicGroupCode);
 			pmc = new MenuCommand( sCaption, DeleteCharacteristicGroupRule);
